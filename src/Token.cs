@@ -29,7 +29,7 @@ public class Token : NetworkBehaviour
         base.OnStartClient();
         
         // start client scaling
-        var scaleFactor = score / score;
+        var scaleFactor = score / minScore;
         var newScale = Mathf.Sqrt(scaleFactor);
 
         transform.localScale = (newScale * transform.lossyScale.x) * Vector3.one;

@@ -64,7 +64,7 @@ public class TokenSpawner : NetworkBehaviour
     public static List<float> SetFromSum(float sum, float minVal, float maxVal)
     {
         var minLen = Mathf.CeilToInt(sum / maxVal);
-        var  maxLen = Mathf.CeilToInt(sum / minVal);
+        var  maxLen = Mathf.FloorToInt(sum / minVal);
         var len = Random.Range(minLen, maxLen + 1);
         List<float> vals = new List<float>();
         var each = sum / len;

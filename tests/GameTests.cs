@@ -1,0 +1,69 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class GameTests
+{
+    [Fact]
+    public void PlayerPicksUpSpawnedToken()
+    {
+        var player = Program.Player();
+        var token = GameObject.Instantiate(player.tokenPrfb.gameObject).GetComponent<Token>();
+        token.score = 4;
+        player.Spawn(token.gameObject);
+
+        Program.Hit(token.gameObject, new GameObject(), 1);
+        Assert.True(token);
+        Program.Hit(token.gameObject, player.gameObject, 1);
+        Assert.Equal(player.startScore + 4, player.character.score);
+        Assert.Equal(1 + token.rigbod.mass, player.rigbod.mass);
+        Assert.False(token);
+    }
+
+    [Fact]
+    public void HardHitDropsScoreAsTokensAndPlayerRevives()
+    {
+        var player = Program.Player();
+        var character = player.character;
+        var min = player.tokenPrfb.minScore;
+        var velocity = player.rigbod.velocity;
+        character.score = 7.5f;
+        player.rigbod.mass = 3;
+
+        var ball = new GameObject();
+        ball.AddComponent<Rigidbody>().mass = 0.5f;
+        Program.Hit(player.gameObject, ball, 40);
+        Assert.Equal(7.5f, character.score);
+        Assert.True(player.gameObject.activeSelf);
+
+        var before = GameObject.FindObjectsOfType<Token>();
+        Program.Hit(player.gameObject, new GameObject(), 25);
+        var dropped = GameObject.FindObjectsOfType<Token>().Except(before).ToList();
+        Assert.Equal(7.5f, dropped.Sum(t => t.score), 3);
+        Assert.All(dropped, t =>
+        {
+            Assert.InRange(t.score, min, player.tokenPrfb.maxScore);
+            Assert.Equal(Mathf.Sqrt(t.score / min), t.transform.localScale.x, 3);
+            Assert.Equal(t.score / min, t.rigbod.mass, 3);
+        });
+        Assert.False(character.alive || player.gameObject.activeSelf);
+        Assert.Equal(player.startScore, character.score);
+        Assert.Equal(1, player.rigbod.mass);
+        // none under minScore, whatever the sum
+        for (var i = 0; i < 100; i++)
+            Assert.All(TokenSpawner.SetFromSum(7.5f, 1, 20), score => Assert.InRange(score, 1, 20));
+
+        MonoBehaviour.Frame(player.reviveTime);
+        Assert.True(character.alive && player.gameObject.activeSelf);
+        Assert.NotEqual(velocity, player.rigbod.velocity);
+    }
+
+    [Fact]
+    public void RepeatingWorldWrapsAcrossItsEdge()
+    {
+        new GameObject().AddComponent<RepeatObject>().size = new Vector3(10, 10, 0);
+
+        Assert.Equal(new Vector3(-4, 3, 7), RepeatObject.GetVirtualPos(Vector3.zero, new Vector3(6, 3, 7)));
+        Assert.Equal(new Vector3(-4.5f, 0, 0), RepeatObject.GetNext(new Vector3(4, 0, 0), new Vector3(-3, 0, 0), 0.5f));
+    }
+}
