@@ -35,9 +35,9 @@ public static class Program
         Hit(token.gameObject, player.gameObject, 1);
         Print("picked up a token of 4");
         Hit(player.gameObject, new GameObject(), 30);
-        Print("hit a wall, dropped " + string.Join(", ", GameObject.FindObjectsOfType<Token>().Where(t => t.IsSpawned).Select(t => $"{t.score:0.##} (scale {t.transform.localScale.x:0.##})")));
+        Print("hit a wall, dropped " + string.Join(", ", GameObject.FindObjectsOfType<Token>().Where(t => t.IsSpawned).Select(t => $"{t.score:0.##}")));
         for (var frame = 0; frame < 12; frame++) MonoBehaviour.Frame(0.1f);
-        Print($"revived, velocity {player.rigbod.velocity}");
+        Print($"revived, speed {player.rigbod.velocity.magnitude:0.##}");
 
         void Print(string step) => Console.WriteLine($"{step}: score {player.character.score}, mass {player.rigbod.mass}, alive {player.character.alive}");
     }

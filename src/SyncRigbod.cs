@@ -18,7 +18,7 @@ public class SyncRigbod : NetworkBehaviour
         if (IsServer) Sync(false, false);
         else
         {
-            if (pos != Vector3.zero && vel != Vector3.zero)
+            if (pos != Vector3.zero || vel != Vector3.zero)
             {
                 var delta = (float)TimeManager.TimePassed(TimeManager.Tick, tick);
 
@@ -40,7 +40,7 @@ public class SyncRigbod : NetworkBehaviour
         if (LocalConnection == respConn || (serverOnly && !IsServer)) return;
         
         vel = newVelocity;
-        var delay = (TimeManager.Tick - ranOnTick) * (float)1 / TimeManager.TickRate;
+        var delay = (int)(TimeManager.Tick - ranOnTick) * (float)1 / TimeManager.TickRate;
         
         var virtPos = pos + delay * newVelocity;
         if (RepeatObject.center) virtPos = RepeatObject.GetVirtualPos(RepeatObject.center.transform.position, virtPos);

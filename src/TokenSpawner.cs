@@ -18,9 +18,9 @@ public class TokenSpawner : NetworkBehaviour
     private float startMass;
     public ForceHandler forceHandler;
 
-    public override void OnStartClient()
+    public override void OnStartServer()
     {
-        base.OnStartClient();
+        base.OnStartServer();
         character.score = startScore;
         startMass = rigbod.mass;
     }
@@ -38,6 +38,7 @@ public class TokenSpawner : NetworkBehaviour
     [ServerRpc(RequireOwnership = false)]
     public void SpawnTokens()
     {
+        if (!character.alive) return;
         var scores = SetFromSum(character.score, tokenPrfb.minScore, tokenPrfb.maxScore);
         
         foreach (var score in scores)
@@ -75,7 +76,7 @@ public class TokenSpawner : NetworkBehaviour
         return vals;
     }
 
-    [ObserversRpc]
+    [ObserversRpc(RunLocally = true)]
     public void Revive()
     {
         character.alive = true;

@@ -1,4 +1,4 @@
-// Stand-in for the FishNet networking library, only what is called. The process is the host: RPCs run where called.
+// Stand-in for the FishNet networking library; the process is the host: RPCs run where called.
 using System;
 using System.Linq;
 using FishNet.Connection;
@@ -25,14 +25,14 @@ namespace FishNet.Component.Observing { }
 
 namespace FishNet.Object
 {
-    public class ServerRpcAttribute : Attribute { public bool RequireOwnership = true; }
+    public class ServerRpcAttribute : Attribute { public bool RequireOwnership; }
 
-    public class ObserversRpcAttribute : Attribute { }
+    public class ObserversRpcAttribute : Attribute { public bool RunLocally; }
 
     public class NetworkBehaviour : MonoBehaviour
     {
-        static readonly NetworkConnection host = new NetworkConnection();
-        static readonly TimeManager timeManager = new TimeManager();
+        static readonly NetworkConnection host = new();
+        static readonly TimeManager timeManager = new();
 
         public bool IsSpawned { get; private set; }
         public bool IsServer => IsSpawned;

@@ -20,7 +20,6 @@ public struct Vector3(float x, float y, float z)
     public static Vector3 operator *(float d, Vector3 a) => a * d;
     public static bool operator ==(Vector3 a, Vector3 b) => a.x == b.x && a.y == b.y && a.z == b.z;
     public static bool operator !=(Vector3 a, Vector3 b) => !(a == b);
-    public override string ToString() => $"({x:F2}, {y:F2}, {z:F2})";
 }
 
 public static class Mathf
@@ -68,7 +67,6 @@ public class Object
             clone.gameObject = copy;
             copy.components.Add(clone);
         }
-        // fields pointing at the original's components point at the copy's
         foreach (var clone in copy.components)
             foreach (var field in clone.GetType().GetFields())
                 if (field.GetValue(clone) is Component value && value.gameObject == original)
@@ -124,7 +122,6 @@ public class Component : Object
     public GameObject gameObject;
     public Transform transform => gameObject.transform;
 
-    // private methods too
     internal void Send(string methodName, object value = null)
     {
         var method = GetType().GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
@@ -158,7 +155,6 @@ public class MonoBehaviour : Component
 
     public void Invoke(string methodName, float time) => invokes.Add((Time.time + time, this, methodName));
 
-    // the player loop's step; Invokes run on inactive objects too
     public static void Frame(float deltaTime)
     {
         Time.deltaTime = deltaTime;

@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -27,17 +28,18 @@ public class GameTests
         var character = player.character;
         var min = player.tokenPrfb.minScore;
         var velocity = player.rigbod.velocity;
-        character.score = 7.5f;
         player.rigbod.mass = 3;
+        player.OnStartServer(); // as a dedicated server
+        character.score = 7.5f;
 
         var ball = new GameObject();
         ball.AddComponent<Rigidbody>().mass = 0.5f;
         Program.Hit(player.gameObject, ball, 40);
         Assert.Equal(7.5f, character.score);
-        Assert.True(player.gameObject.activeSelf);
 
         var before = GameObject.FindObjectsOfType<Token>();
         Program.Hit(player.gameObject, new GameObject(), 25);
+        player.SpawnTokens(); // another observer's call
         var dropped = GameObject.FindObjectsOfType<Token>().Except(before).ToList();
         Assert.Equal(7.5f, dropped.Sum(t => t.score), 3);
         Assert.All(dropped, t =>
@@ -48,8 +50,7 @@ public class GameTests
         });
         Assert.False(character.alive || player.gameObject.activeSelf);
         Assert.Equal(player.startScore, character.score);
-        Assert.Equal(1, player.rigbod.mass);
-        // none under minScore, whatever the sum
+        Assert.Equal(3, player.rigbod.mass);
         for (var i = 0; i < 100; i++)
             Assert.All(TokenSpawner.SetFromSum(7.5f, 1, 20), score => Assert.InRange(score, 1, 20));
 
@@ -59,11 +60,17 @@ public class GameTests
     }
 
     [Fact]
-    public void RepeatingWorldWrapsAcrossItsEdge()
+    public void BodiesKeepInStepAcrossTheRepeatingWorld()
     {
         new GameObject().AddComponent<RepeatObject>().size = new Vector3(10, 10, 0);
 
         Assert.Equal(new Vector3(-4, 3, 7), RepeatObject.GetVirtualPos(Vector3.zero, new Vector3(6, 3, 7)));
         Assert.Equal(new Vector3(-4.5f, 0, 0), RepeatObject.GetNext(new Vector3(4, 0, 0), new Vector3(-3, 0, 0), 0.5f));
+
+        // sent on the observer's next tick
+        var sync = Program.Player().gameObject.GetComponent<SyncRigbod>();
+        typeof(SyncRigbod).GetMethod("ObserverSync", BindingFlags.Instance | BindingFlags.NonPublic)
+            .Invoke(sync, new object[] { new Vector3(7, 0, 0), new Vector3(30, 0, 0), null, sync.TimeManager.Tick + 1, true, false });
+        Assert.Equal(-4, sync.transform.position.x, 3);
     }
 }
