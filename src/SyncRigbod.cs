@@ -104,4 +104,4 @@ public class SyncRigbod : NetworkBehaviour
     private uint tick;
     private Vector3 pos;
     private Vector3 vel;
-};
+}

@@ -4,7 +4,6 @@ using FishNet.Object;
 using UnityEngine;
 using Random = UnityEngine.Random;
 using FishNet.Connection;
-using FishNet.Object;
 
 public class TokenSpawner : NetworkBehaviour
 {
