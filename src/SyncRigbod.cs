@@ -40,7 +40,7 @@ public class SyncRigbod : NetworkBehaviour
         if (LocalConnection == respConn || (serverOnly && !IsServer)) return;
         
         vel = newVelocity;
-        var delay = (int)(TimeManager.Tick - ranOnTick) * (float)1 / TimeManager.TickRate;
+        var delay = (int)(TimeManager.Tick - ranOnTick) / (float)TimeManager.TickRate;
         
         var virtPos = pos + delay * newVelocity;
         if (RepeatObject.center) virtPos = RepeatObject.GetVirtualPos(RepeatObject.center.transform.position, virtPos);

@@ -43,13 +43,12 @@ public class TokenSpawner : NetworkBehaviour
         foreach (var score in scores)
         {
             var newToken = Instantiate(tokenPrfb.gameObject).GetComponent<Token>();
-            var randScore = score;
             newToken.transform.position = transform.position;
 
             Vector3 rMod = Random.insideUnitCircle * maxInitVel;
             
             newToken.rigbod.velocity = rigbod.velocity + rMod;
-            newToken.score = randScore;
+            newToken.score = score;
             
             Spawn(newToken.gameObject);
 
